@@ -32,8 +32,7 @@ namespace FundidorCheio
             metodoCombustivel = typeof(Smelter).GetMethod("GetFuel",
                 BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 
-            var h = new Harmony("renrivo.FundidorCheio");
-            h.PatchAll(typeof(Plugin).Assembly);
+            new Harmony("renrivo.FundidorCheio").PatchAll(typeof(Plugin).Assembly);
             Logger.LogInfo("Fundidor Cheio 1.0.1");
         }
 
