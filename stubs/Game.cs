@@ -22,7 +22,7 @@ public class ZNetView
         return true;
     }
 
-    public void InvokeRPC(string nome, params object[] args)
+    public void InvokeRPC(string nome)
     {
         rpcs[nome]();
     }
